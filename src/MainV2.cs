@@ -326,7 +326,7 @@ public class MainV2 : MonoBehaviour
         // Rows must be cleared before the spawn test so that a freed spawn is not taken as game
         // over.
         ligneComplete();
-        pieceCourante = pieceSuivante;
+        pieceCourante = MainV2.pieceCourante = pieceSuivante;
 
         pieceCourante.transform.position = new Vector2(3.1999998f, 10.88f);
 
