@@ -179,6 +179,7 @@ public class Main : MonoBehaviour
                 // Undo the step that hit something, so the piece rests on its last valid cell
                 // before rows are checked.
                 pieceCourante.transform.position += new Vector3(0, 0.64F);
+                grilleUpdate(); // une pièce bloquée dès son apparition n'est pas encore dans la grille
                 this.gameObject.GetComponent<AudioSource>().PlayOneShot(bruitagePiece);
 
                 // Rows must be cleared before the next piece is tested at the spawn point,
