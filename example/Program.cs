@@ -84,8 +84,9 @@ public static class Program
             Transform parent = gameObject.transform.parent;
             if (parent != null && parent.gameObject.GetComponent<Piece>() != null)
             {
-                int x = (int)Mathf.Round(gameObject.transform.position.x / 0.64f);
-                int y = (int)Mathf.Round(gameObject.transform.position.y / 0.64f);
+                Vector2 cell = global::Main.round(gameObject.transform.position);
+                int x = (int)cell.x;
+                int y = (int)cell.y;
                 if (x >= 0 && x < 17 && y >= 0 && y < 20)
                 {
                     cells[x, y] = true;
