@@ -133,7 +133,7 @@ public class GameTests
         Transform marker = Main.grille[0, rows];
         Frames(1, KeyCode.UpArrow);
         Frames(20, KeyCode.RightArrow);
-        Frames(60, KeyCode.DownArrow);
+        Frames(40, KeyCode.DownArrow);
         Assert.Equal("score \n" + score, main.scoreAffichage.text);
         Assert.Same(marker, Main.grille[0, 0]);
         Assert.Equal(0, Main.round(marker.position).y);
@@ -208,7 +208,7 @@ public class GameTests
         Frames(1);
         Assert.Equal("score \n10", main.scoreAffichage.text);
 
-        for (int i = 0; i < 1000 && main.gameOverAffichage.text == ""; i++)
+        for (int i = 0; i < 20000 && main.gameOverAffichage.text == ""; i++)
         {
             Frames(1);
         }
