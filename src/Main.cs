@@ -537,8 +537,8 @@ public class Main : MonoBehaviour
 
         int blocVoisins = 0;
 
-        // A cell counts as a hole when it is empty and each of its checked sides is either a block
-        // or the edge of the grid.
+        // A cell counts as a hole when it is empty, has a block above it, and each of its other
+        // sides is either a block or the edge of the grid.
         for (int y = 0; y < 20; y++)
         {
             for (int x = 0; x < 10; x++)
@@ -557,8 +557,7 @@ public class Main : MonoBehaviour
                         blocVoisins++;
                     }
 
-                    // x is never above 9 here, so this branch always counts one side.
-                    if (x > 9)  // pas contre le bord gauche
+                    if (x < 9)  // pas contre le bord gauche
                     {
                         if (grille[x + 1, y] != null) // il y a un bloc autour du null
                         {
@@ -578,6 +577,11 @@ public class Main : MonoBehaviour
                         }
                     }
                     else
+                    {
+                        blocVoisins++;
+                    }
+
+                    if (y < 19 && grille[x, y + 1] != null) // il y a un bloc au dessus du null
                     {
                         blocVoisins++;
                     }

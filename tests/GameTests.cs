@@ -178,16 +178,32 @@ public class GameTests
         Assert.Equal(frames, count);
     }
 
-    [Fact]
-    public void ComputerPlayerInMainCompletesARowRatherThanNot()
+    /// <summary>
+    /// The J fills column 1 though its hook then covers a cell that stays open on its right, which
+    /// is no hole.
+    /// </summary>
+    [Theory]
+    [InlineData("O", 0, 1)]
+    [InlineData("J", 1)]
+    public void ComputerPlayerInMainCompletesARowRatherThanNot(string piece, params int[] free)
     {
         Main main = Game("AI");
-        Main.pieceCourante = Replace(Main.pieceCourante, main.PrefabO);
-        Fill(Main.grille, 1, 0, 1);
+        Main.pieceCourante = Replace(Main.pieceCourante, (GameObject)typeof(Main).GetField("Prefab" + piece).GetValue(main));
+        Fill(Main.grille, 1, free);
         Frames(60);
         Assert.Equal("score \n10", main.scoreAffichage.text);
-        Assert.NotNull(Main.grille[0, 0]);
-        Assert.NotNull(Main.grille[1, 0]);
+        Assert.All(free, x => Assert.NotNull(Main.grille[x, 0]));
+    }
+
+    [Fact]
+    public void ComputerPlayerInMainCoversNoOneCellGap()
+    {
+        Game("AI");
+        Fill(Main.grille, 1, 1, 6);
+        Frames(60);
+        Assert.Null(Main.grille[1, 1]);
+        Assert.Null(Main.grille[6, 1]);
+        Assert.Equal("2,1 3,1 4,1 5,1", Cells(Main.grille[2, 1].parent.gameObject));
     }
 
     [Fact]
