@@ -416,8 +416,8 @@ public class MainV2 : MonoBehaviour
 
         int blocVoisins = 0;
 
-        // An empty cell counts as a hole when each checked side is a block or the edge of the
-        // grid.
+        // An empty cell counts as a hole when a block is above it and each other side is a block or
+        // the edge of the grid.
         for (int y = 0; y < 20; y++)
         {
             for (int x = 0; x < 10; x++)
@@ -436,8 +436,7 @@ public class MainV2 : MonoBehaviour
                         blocVoisins++;
                     }
 
-                    // x is never above 9 here, so this branch always counts one side.
-                    if (x > 9)  // pas contre le bord gauche
+                    if (x < 9)  // pas contre le bord gauche
                     {
                         if (grille[x + 1, y] != null) // il y a un bloc autour du null
                         {
@@ -457,6 +456,11 @@ public class MainV2 : MonoBehaviour
                         }
                     }
                     else
+                    {
+                        blocVoisins++;
+                    }
+
+                    if (y < 19 && grille[x, y + 1] != null) // il y a un bloc au dessus du null
                     {
                         blocVoisins++;
                     }

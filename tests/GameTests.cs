@@ -224,6 +224,19 @@ public class GameTests
         Frames(1);
         Assert.Equal("score \n10", main.scoreAffichage.text);
 
+        MainV2.grille = new Transform[10, 20];
+        MainV2.pieceCourante = Replace(MainV2.pieceCourante, main.PrefabJ);
+        Fill(MainV2.grille, 1, 1);
+        Frames(1);
+        Assert.Equal("score \n20", main.scoreAffichage.text);
+
+        MainV2.grille = new Transform[10, 20];
+        MainV2.pieceCourante = Replace(MainV2.pieceCourante, main.PrefabI);
+        Fill(MainV2.grille, 1, 1, 6);
+        Frames(1);
+        Assert.Null(MainV2.grille[1, 1]);
+        Assert.Null(MainV2.grille[6, 1]);
+
         for (int i = 0; i < 20000 && main.gameOverAffichage.text == ""; i++)
         {
             Frames(1);
