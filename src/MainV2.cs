@@ -281,7 +281,6 @@ public class MainV2 : MonoBehaviour
         double bestScore = -1000;
         int iFinal = 0;
         int rotationFinal = 0;
-        GameObject pieceCouranteInitial = pieceCourante;
 
         for (int rotation = 0; rotation < 4; rotation++)
         {
