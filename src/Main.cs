@@ -586,8 +586,7 @@ public class Main : MonoBehaviour
                     }
                 }
 
-                // Also true for a filled cell's count of 0 only when four sides were counted, so
-                // only empty cells reach 4.
+                // Sides are only counted for an empty cell, so a filled cell stays at 0.
                 if (blocVoisins == 4) // trou
                 {
                     ++valeur[0];
