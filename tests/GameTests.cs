@@ -218,22 +218,13 @@ public class GameTests
         Frames(1);
         Assert.Equal(8, MainV2.grille.Cast<Transform>().Count(t => t != null));
 
-        MainV2.grille = new Transform[10, 20];
-        MainV2.pieceCourante = Replace(MainV2.pieceCourante, main.PrefabO);
-        Fill(MainV2.grille, 1, 0, 1);
-        Frames(1);
+        Place(main.PrefabO, 0, 1);
         Assert.Equal("score \n10", main.scoreAffichage.text);
 
-        MainV2.grille = new Transform[10, 20];
-        MainV2.pieceCourante = Replace(MainV2.pieceCourante, main.PrefabJ);
-        Fill(MainV2.grille, 1, 1);
-        Frames(1);
+        Place(main.PrefabJ, 1);
         Assert.Equal("score \n20", main.scoreAffichage.text);
 
-        MainV2.grille = new Transform[10, 20];
-        MainV2.pieceCourante = Replace(MainV2.pieceCourante, main.PrefabI);
-        Fill(MainV2.grille, 1, 1, 6);
-        Frames(1);
+        Place(main.PrefabI, 1, 6);
         Assert.Null(MainV2.grille[1, 1]);
         Assert.Null(MainV2.grille[6, 1]);
 
@@ -243,5 +234,14 @@ public class GameTests
         }
         Assert.StartsWith("Game Over \nScore : ", main.gameOverAffichage.text);
         Assert.True(main.iaAJoue);
+
+        // One frame places the given piece on a field whose row 0 is full but the free columns.
+        static void Place(GameObject prefab, params int[] free)
+        {
+            MainV2.grille = new Transform[10, 20];
+            MainV2.pieceCourante = Replace(MainV2.pieceCourante, prefab);
+            Fill(MainV2.grille, 1, free);
+            Frames(1);
+        }
     }
 }
